@@ -35,7 +35,11 @@ namespace KEd3liccWCF
 
         private static string Show(params object[] values)
         {
-            return string.Join(", ", values.Select(v => v is object[] ? "{" + Show((object[])v) + "}" : Convert.ToString(v)));
+            if (values == null)
+            {
+                return "null";
+            }
+            return string.Join(", ", values.Select(v => v == null ? "null" : v is object[] ? "{" + Show((object[])v) + "}" : Convert.ToString(v)));
         }
 
         // Prints the call, then refuses it unless the session has logged in.
@@ -89,7 +93,7 @@ namespace KEd3liccWCF
 
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
-            ReceivedForProvider("AS_DataRequest", ProviderName, Data);
+            ReceivedForProvider("AS_DataRequest", ProviderName, (object)Data);
             return Show(ProviderName, Data);
         }
 
