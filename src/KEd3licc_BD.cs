@@ -120,21 +120,11 @@ namespace KEd3liccBD
                     return obj;
                 }
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException TimeoutException)
             {
-                // Timeouts also reconnect and retry here, unlike AS_DataRequest and the other
-                // single-row calls, which report a timeout as a session-expiry COM error.
-                InicializaServer();
-                object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                if (obj == null)
-                {
-                    return System.DBNull.Value;
-                }
-                else
-                {
-                    return obj;
-                }
+                // The server may already have applied the delta, so a timeout is reported with
+                // the session-expiry message and the delta is not sent again.
+                throw new System.Runtime.InteropServices.COMException(TimeoutException.GetType().FullName + this.Message);
             }
             catch (Exception Exception)
             {
@@ -614,14 +604,11 @@ namespace KEd3liccBD
                 pDataOUT = obj;
                 return returnV;
             }
-            catch (System.TimeoutException)//TiempoSesion
+            catch (System.TimeoutException TimeoutException)//TiempoSesion
             {
-                InicializaServer();
-                Object[] objIn = (Object[])pDataIN;
-                Object[] obj;
-                int returnV = com.EjecutarSQL(objIn, out obj, out pStError);
-                pDataOUT = obj;
-                return returnV;
+                // The server may already have run the SQL, so a timeout is reported with the
+                // session-expiry message and the SQL is not run again.
+                throw new System.Runtime.InteropServices.COMException(TimeoutException.GetType().FullName + "  " + this.Message);
             }
             catch (Exception Exception)
             {

@@ -157,12 +157,6 @@ namespace KEd3liccBD.Tests
         public void LostSession_ReconnectsLogsInAgainAndRetries()
         {
             Login("ana");
-            object dataOut;
-            string error;
-
-            RestartServer();
-            Assert.Equal(0, server.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
-            Assert.Equal(new object[] { "select 1" }, dataOut);
 
             RestartServer();
             object owner = "o";
@@ -171,17 +165,34 @@ namespace KEd3liccBD.Tests
             Assert.Equal("dsp, select, {1}", server.AS_GetRecords("dsp", -1, out recsOut, 0, "select", ref parameters, ref owner));
 
             string lines = log.ToString();
-            Assert.Equal(3, lines.Split(new[] { "ProgramLogin ana" }, StringSplitOptions.None).Length - 1);
-            Assert.Contains("EjecutarSQL user=ana select 1", lines);
+            Assert.Equal(2, lines.Split(new[] { "ProgramLogin ana" }, StringSplitOptions.None).Length - 1);
             Assert.Contains("AS_GetRecords user=ana dsp", lines);
         }
 
+        // Under Mono the old channel's first call after a restart times out.
         [Fact]
         public void LostSession_IsReportedWithTheSessionExpiryText_WhereTheCallDoesNotReconnect()
         {
             Login("ana");
             RestartServer();
             Assert.Contains(SessionExpired, Assert.Throws<COMException>(() => server.BuscarFechaServidor()).Message);
+
+            // A write that timed out may already have been applied: it is reported, not sent again.
+            object dataOut, owner = "o";
+            string error;
+            int errorCount;
+            server.Set_Appserver("localhost", port.ToString());
+            Login("ana");
+            RestartServer();
+            Assert.Contains(SessionExpired, Assert.Throws<COMException>(() => server.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error)).Message);
+
+            server.Set_Appserver("localhost", port.ToString());
+            Login("ana");
+            RestartServer();
+            Assert.Contains(SessionExpired, Assert.Throws<COMException>(() => server.AS_ApplyUpdates("dsp", "delta", 10, out errorCount, ref owner)).Message);
+
+            Assert.DoesNotContain("EjecutarSQL", log.ToString());
+            Assert.DoesNotContain("AS_ApplyUpdates", log.ToString());
         }
 
         [Fact]
