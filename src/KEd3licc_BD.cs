@@ -67,12 +67,16 @@ namespace KEd3liccBD
 
         /// <summary>
         /// Saves the endpoint values so InicializaServer can rebuild the channel later. Each call
-        /// replaces the current channel without closing the old one.
+        /// aborts the current channel and replaces it.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<IKEd3liccWCF>(valueA, valueB).Channel;
         }
 
