@@ -431,9 +431,9 @@ namespace KEd3liccBD
                 // the session-expiry message.
                 throw new System.Runtime.InteropServices.COMException(CommunicationException.GetType().FullName + this.Message);
             }
-            catch (System.TimeoutException TmeoutException)
+            catch (System.TimeoutException TimeoutException)
             {
-                throw new System.Runtime.InteropServices.COMException(TmeoutException.GetType().FullName + this.Message);
+                throw new System.Runtime.InteropServices.COMException(TimeoutException.GetType().FullName + this.Message);
             }
             catch (Exception Exception)
             {
