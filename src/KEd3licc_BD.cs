@@ -447,8 +447,7 @@ namespace KEd3liccBD
         {
             try
             {
-                System.DateTime returnV = com.BuscarFechaServidor();
-                return returnV;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException FaultException)
             {
@@ -531,9 +530,7 @@ namespace KEd3liccBD
             {
                 Object[] objIn = (Object[])pDataIN;
 
-                int returnV = com.GenerarRMT(objIn);
-
-                return returnV;
+                return com.GenerarRMT(objIn);
             }
             catch (FaultException FaultException)
             {
