@@ -157,7 +157,7 @@ namespace KEd3liccBD
 
             // The service contract takes object[]. A single non-array value is wrapped, for
             // example 5 becomes { 5 }.
-            if ((Params is object[]) && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 obj = (object[])Params;
             }
