@@ -40,7 +40,7 @@ namespace KEd3liccBD
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         private Object g_data_in, g_data_out;
         private System.String g_Txterror;
-        private System.String g_valueA, g_valueB;
+        private System.String g_host, g_port;
 
         public KEd3licc()
         {
@@ -55,7 +55,7 @@ namespace KEd3liccBD
         /// </summary>
         private void InicializaServer()
         {
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_host, g_port);
             // ProgramLogin returns 1 here as a failure code, so that case becomes a COM error
             // carrying the server's text. Any other value, including the 0 that ProgramLogin
             // returns when the channel itself fails, lets the caller go on to retry.
@@ -66,13 +66,13 @@ namespace KEd3liccBD
         }
 
         /// <summary>
-        /// Saves the endpoint values so InicializaServer can rebuild the channel later. Each call
-        /// aborts the current channel and replaces it.
+        /// Saves the endpoint values, valueA the host and valueB the TCP port, so InicializaServer
+        /// can rebuild the channel later. Each call aborts the current channel and replaces it.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
             if (com != null)
             {
                 ((IClientChannel)com).Abort();

@@ -4,14 +4,14 @@ namespace KactusDiscovery
 {
     /// <summary>
     /// Opens a WCF channel of contract T to the application server at
-    /// net.tcp://{valueA}:{valueB}/{name of T}: valueA is the host, valueB the TCP port.
+    /// net.tcp://{host}:{port}/{name of T}.
     /// </summary>
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name));
             Channel = factory.CreateChannel();
         }
 
